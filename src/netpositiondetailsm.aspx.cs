@@ -133,7 +133,7 @@ public partial class NetPositionDetailsM : BasePage
             if (objUser == null)
                 objUser = SessionManager.GetLoggedinUser;
 
-            DataTable dtNPTable = Reports.GetNPTable();
+            DataTable dtNPTable = GetNPTable();
 
             // Product type D always queries with position "1", whatever Pos was passed in the
             // query string.
