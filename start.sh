@@ -14,7 +14,7 @@ read -r ver cluster _ < <(pg_lsclusters -h | head -n 1)
 pg_ctlcluster "$ver" "$cluster" status > /dev/null || pg_ctlcluster "$ver" "$cluster" start
 runuser -u postgres -- psql -qc "CREATE ROLE ft LOGIN PASSWORD 'ft'" 2> /dev/null || true
 runuser -u postgres -- createdb -O ft ft 2> /dev/null || true
-PGPASSWORD=ft psql -h 127.0.0.1 -U ft -d ft -q -f db/schema.sql
+PGPASSWORD=ft PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -U ft -d ft -q -f db/schema.sql
 
 pkill -f "fastcgi-mono-server4.*tcp:127.0.0.1:$fcgi" || true
 setsid nohup fastcgi-mono-server4 /applications=/:"$root"/ /socket=tcp:127.0.0.1:$fcgi > /tmp/ft-fastcgi.log 2>&1 &
