@@ -40,10 +40,10 @@ public partial class NetPositionDetailsM : BasePage
                 // All four query values are required; if any is missing no lookup is made.
                 if (!IsPostBack && Request.QueryString["Pos"] != null && Request.QueryString["Prod"] != null && Request.QueryString["SId"] != null && Request.QueryString["Tkn"] != null)
                 {
-                    strSelPosition = Request.QueryString["Pos"].ToString();
-                    strSelProdType = Request.QueryString["Prod"].ToString();
-                    strSelMktSegId = Request.QueryString["SId"].ToString();
-                    strSelToken = Request.QueryString["Tkn"].ToString();
+                    strSelPosition = Request.QueryString["Pos"];
+                    strSelProdType = Request.QueryString["Prod"];
+                    strSelMktSegId = Request.QueryString["SId"];
+                    strSelToken = Request.QueryString["Tkn"];
                     GetNetPositionDetails(strSelPosition, strSelProdType, strSelMktSegId, strSelToken);
                 }
             }
@@ -182,7 +182,7 @@ public partial class NetPositionDetailsM : BasePage
 
                     string strRowMktSegId = dr["1"].ToString().Trim();
 
-                    int iSegmentId = System.Convert.ToInt32(dr["SegmentId"].ToString());
+                    int iSegmentId = Convert.ToInt32(dr["SegmentId"].ToString());
 
                     // Segments 512 and 8192 show the instrument as EQUITIES and the expiry as NA
                     // instead of the row values.
@@ -202,7 +202,7 @@ public partial class NetPositionDetailsM : BasePage
 
                     // The value named MTM here is the last price, shown in the LTP row; the profit
                     // or loss shown in the MTM row is computed later by GETMTM.
-                    string strMTM = (Reports.GetMTMForNetPosition(dtNetPosition, objUser.UserInfo.OFConString, strSelToken, iSegmentId, strDecimalLocator));
+                    string strMTM = Reports.GetMTMForNetPosition(dtNetPosition, objUser.UserInfo.OFConString, strSelToken, iSegmentId, strDecimalLocator);
 
                     // dLtp is taken from the raw value before it is reformatted for display on the
                     // next line.
@@ -363,7 +363,7 @@ public partial class NetPositionDetailsM : BasePage
                         trSellAvg.Visible = false;
                     }
 
-                    strTemp = (CommonMethods.GetFormattedPriceMNP(dr["995"].ToString().Trim(), iSegmentId, strDecimalLocator));
+                    strTemp = CommonMethods.GetFormattedPriceMNP(dr["995"].ToString().Trim(), iSegmentId, strDecimalLocator);
                     tdSellValue.InnerText = Convert.ToDouble(strTemp).ToString("0.00");
                     
                     if (tdSellValue.InnerText == Constants.C_S_EMPTY)
