@@ -64,10 +64,8 @@ public partial class NetPositionDetailsM : BasePage
         {
             string strProductType = string.Empty;
             string strCriteria = String.Empty;
-            bool bLoginAllowed = true;
 
-            string strSegmentId;
-            strSegmentId = CommonMethods.GetMarketSegmentID(strExch, strInst);
+            string strSegmentId = CommonMethods.GetMarketSegmentID(strExch, strInst);
 
             // Criteria are key=value pairs each ending in '|'; key 12 carries the quantity and key
             // 368 the product type.
@@ -75,7 +73,7 @@ public partial class NetPositionDetailsM : BasePage
 
             strCriteria = strCriteria + 368 + "=" + strSelProdType + "|";
 
-            bLoginAllowed = CommonMethods.IsLoginAllowed(SessionManager.GetLoggedinUser.LoginAllowed, strSegmentId);
+            bool bLoginAllowed = CommonMethods.IsLoginAllowed(SessionManager.GetLoggedinUser.LoginAllowed, strSegmentId);
             if (bLoginAllowed)
             {
                 // MP and B products never get a square-off link.
@@ -176,8 +174,6 @@ public partial class NetPositionDetailsM : BasePage
                     // Only the first row is shown even if the lookup returns several.
                     DataRow dr = dtNetPosition.Rows[0];
 
-                    string strInstrument = string.Empty;
-
                     string strqty = dr["999"].ToString().Trim();
 
                     string strRowMktSegId = dr["1"].ToString().Trim();
@@ -186,7 +182,7 @@ public partial class NetPositionDetailsM : BasePage
 
                     // Segments 512 and 8192 show the instrument as EQUITIES and the expiry as NA
                     // instead of the row values.
-                    strInstrument = ((iSegmentId == 512) || (iSegmentId == 8192)) ? "EQUITIES" : dr["43"].ToString().Trim();
+                    string strInstrument = ((iSegmentId == 512) || (iSegmentId == 8192)) ? "EQUITIES" : dr["43"].ToString().Trim();
 
                     string strDecimalLocator = Convert.ToString(dr["nDecimalLocator"]).Trim();
 
@@ -210,9 +206,7 @@ public partial class NetPositionDetailsM : BasePage
 
                     strMTM = CommonMethods.GetFormattedPrice(strMTM, iSegmentId, strDecimalLocator, string.Empty);
 
-                    string strExch = string.Empty;
-
-                    strExch = CommonMethods.GetExchangeName(CommonMethods.ConvertFromMappedSegmentIdToNormal(Convert.ToInt32(strRowMktSegId)));
+                    string strExch = CommonMethods.GetExchangeName(CommonMethods.ConvertFromMappedSegmentIdToNormal(Convert.ToInt32(strRowMktSegId)));
 
                     tdExch.InnerText = strExch;
 
