@@ -196,15 +196,15 @@ public partial class NetPositionDetailsM : BasePage
 
                     string strProductType = CommonMethods.GetProductTypeText(dr["368"].ToString().Trim(), iSegmentId, objUser.ManagerVersion);
 
-                    // The value named MTM here is the last price, shown in the LTP row; the profit
-                    // or loss shown in the MTM row is computed later by GETMTM.
-                    string strMTM = Reports.GetMTMForNetPosition(dtNetPosition, objUser.UserInfo.OFConString, strSelToken, iSegmentId, strDecimalLocator);
+                    // The report returns the last traded price; the profit or loss shown in the MTM
+                    // row is computed later by GETMTM.
+                    string strLTP = Reports.GetMTMForNetPosition(dtNetPosition, objUser.UserInfo.OFConString, strSelToken, iSegmentId, strDecimalLocator);
 
                     // dLtp is taken from the raw value before it is reformatted for display on the
                     // next line.
-                    dLtp = Convert.ToDouble(CommonMethods.ConvertToRe(strMTM, iSegmentId, strDecimalLocator));
+                    dLtp = Convert.ToDouble(CommonMethods.ConvertToRe(strLTP, iSegmentId, strDecimalLocator));
 
-                    strMTM = CommonMethods.GetFormattedPrice(strMTM, iSegmentId, strDecimalLocator, string.Empty);
+                    strLTP = CommonMethods.GetFormattedPrice(strLTP, iSegmentId, strDecimalLocator, string.Empty);
 
                     string strExch = CommonMethods.GetExchangeName(CommonMethods.ConvertFromMappedSegmentIdToNormal(Convert.ToInt32(strRowMktSegId)));
 
@@ -290,7 +290,7 @@ public partial class NetPositionDetailsM : BasePage
                         trProductType.Visible = false;
                     }
 
-                    tdLTP.InnerText = strMTM;
+                    tdLTP.InnerText = strLTP;
                     if (tdLTP.InnerText == Constants.C_S_EMPTY)
                     {
                         trLTP.Visible = false;
